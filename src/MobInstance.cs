@@ -248,7 +248,7 @@ public class MobInstance : MonoBehaviour{
 
 		int amount = 0;
 		// At least three coins burst out; for example Zombie5 drops 5 and Zombie1 drops 3.
-		while(amount < Util.Max(type.coins, 3))
+		while(amount < Util.Min(type.coins, 3))
 		{
 			// Past 40% of the rise the head is high enough; otherwise coins spawn one unit higher.
 			if(raiseAnimation.t / raiseAnimation.duration > 0.4f)

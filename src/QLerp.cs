@@ -691,3 +691,256 @@ public class QLerp_MoveToCurvedRelative : QLerp {
 		return base.startAsCoroutine();
 	}
 }
+
+// ================================================================================ //
+
+public class QLerp_RotateToCurved : QLerp {
+	#region Vars
+	public float 				duration { get; protected set; }
+	public float 				t { get; protected set; }
+
+	protected Transform 		transform;
+	protected Quaternion 		startRot;
+	protected Quaternion 		endRot;
+	protected AnimationCurve 	curve;
+	protected float 			speed 		= 1F;
+	#endregion
+
+	public QLerp_RotateToCurved(Transform transform, float duration, Quaternion startRot, Quaternion endRot, AnimationCurve curve) {
+		this.transform = transform;
+		this.duration = duration;
+		this.curve = curve;
+		this.startRot = startRot;
+		this.endRot = endRot;
+		speed = 1F;
+		coroutine = RotateToCurvedCoroutine();
+	}
+
+	public static QLerp_RotateToCurved RotateToCurved(Transform transform, float duration, Quaternion startRot, Quaternion endRot, AnimationCurve curve, bool run) {
+		QLerp_RotateToCurved lerper = new QLerp_RotateToCurved(transform, duration, startRot, endRot, curve);
+		lerper.task = QTask.Make(lerper.coroutine, false);
+		if (run) { lerper.start(); }
+		return lerper;
+	}
+	/// <summary>
+	/// Euler angles in degrees, as the Inspector shows them.
+	/// </summary>
+	public static QLerp_RotateToCurved RotateToCurved(Transform transform, float duration, Vector3 startRot, Vector3 endRot, AnimationCurve curve, bool run) {
+		return RotateToCurved(transform, duration, Quaternion.Euler(startRot), Quaternion.Euler(endRot), curve, run);
+	}
+
+	public IEnumerator RotateToCurvedCoroutine() {
+		// The same nudge off an exact end as QLerp_MoveToCurved, so a finished run or a run after
+		// ResetT plays again.
+		if (t == duration) { t = duration * 0.9999999F; } 
+		else if (t == 0F) { t = float.Epsilon; }
+		while (t < duration && t > 0F) {
+			if (!transform) { yield break; }
+			transform.localRotation = Quaternion.Lerp(startRot, endRot, curve.Evaluate(t/duration));
+			t = Mathf.Clamp(t + Time.deltaTime*speed, 0F, duration);
+			yield return null;
+		}
+	}
+
+	/// <summary>
+	/// Multiplies the rate of scaled time; a negative value plays back toward startRot.
+	/// </summary>
+	public void SetSpeed(float speed) {
+		this.speed = speed;
+	}
+	public void ResetT() {
+		t = 0F;
+	}
+
+	public override void start() {
+		coroutine = RotateToCurvedCoroutine();
+		base.start();
+	}
+	public override IEnumerator startAsCoroutine() {
+		coroutine = RotateToCurvedCoroutine();
+		return base.startAsCoroutine();
+	}
+}
+
+// ================================================================================ //
+
+public class QLerp_Scale : QLerp {
+	#region Vars
+	protected Transform 	transform;
+	protected Vector3 		startScale;
+	protected Vector3 		endScale;
+
+	protected float 		duration 	= 3F;
+	#endregion
+
+	/// <summary>
+	/// From the current scale to scaleValue times it.
+	/// </summary>
+	public QLerp_Scale(Transform transform, float duration, float scaleValue) {
+		this.transform = transform;
+		this.duration = duration;
+		startScale = transform.localScale;
+		endScale = startScale * scaleValue;
+		coroutine = ScaleCoroutine();
+	}
+	/// <summary>
+	/// From a uniform startScale to startScale times scaleValue.
+	/// </summary>
+	public QLerp_Scale(Transform transform, float duration, float startScale, float scaleValue) {
+		this.transform = transform;
+		this.duration = duration;
+		this.startScale = new Vector3(startScale, startScale, startScale);
+		endScale = this.startScale * scaleValue;
+		coroutine = ScaleCoroutine();
+	}
+	public QLerp_Scale(Transform transform, float duration, Vector3 startScale, Vector3 endScale) {
+		this.transform = transform;
+		this.duration = duration;
+		this.startScale = startScale;
+		this.endScale = endScale;
+		coroutine = ScaleCoroutine();
+	}
+
+	public static QLerp_Scale ScaleFor(Transform transform, float duration, float scaleValue, bool run) {
+		QLerp_Scale lerper = new QLerp_Scale(transform, duration, scaleValue);
+		lerper.task = QTask.Make(lerper.coroutine, false);
+		if (run) { lerper.start(); }
+		return lerper;
+	}
+	public static QLerp_Scale ScaleFor(Transform transform, float duration, float startScale, float scaleValue, bool run) {
+		QLerp_Scale lerper = new QLerp_Scale(transform, duration, startScale, scaleValue);
+		lerper.task = QTask.Make(lerper.coroutine, false);
+		if (run) { lerper.start(); }
+		return lerper;
+	}
+	public static QLerp_Scale ScaleFor(Transform transform, float duration, Vector3 startScale, Vector3 endScale, bool run) {
+		QLerp_Scale lerper = new QLerp_Scale(transform, duration, startScale, endScale);
+		lerper.task = QTask.Make(lerper.coroutine, false);
+		if (run) { lerper.start(); }
+		return lerper;
+	}
+
+	public IEnumerator ScaleCoroutine() {
+		float t = 0F;
+		while (t < duration) {
+			if (!transform) { yield break; }
+			t = Util.Max(t + Time.deltaTime, duration);
+			transform.localScale = Util.Lerp(startScale, endScale, t/duration);
+			yield return null;
+		}
+	}
+
+	public override void start() {
+		coroutine = ScaleCoroutine();
+		base.start();
+	}
+	public override IEnumerator startAsCoroutine() {
+		coroutine = ScaleCoroutine();
+		return base.startAsCoroutine();
+	}
+}
+
+// ================================================================================ //
+
+public class QLerp_ScaleCurved : QLerp {
+	#region Vars
+	protected Transform 		transform;
+	protected Vector3 			startScale;
+	protected Vector3 			endScale;
+	protected AnimationCurve 	curve;
+
+	protected float 			duration 	= 3F;
+	#endregion
+
+	public QLerp_ScaleCurved(Transform transform, float duration, Vector3 startScale, Vector3 endScale, AnimationCurve curve) {
+		this.transform = transform;
+		this.duration = duration;
+		this.startScale = startScale;
+		this.endScale = endScale;
+		this.curve = curve;
+		coroutine = ScaleCurvedCoroutine();
+	}
+
+	public static QLerp_ScaleCurved ScaleCurvedFor(Transform transform, float duration, Vector3 startScale, Vector3 endScale, AnimationCurve curve, bool run) {
+		QLerp_ScaleCurved lerper = new QLerp_ScaleCurved(transform, duration, startScale, endScale, curve);
+		lerper.task = QTask.Make(lerper.coroutine, false);
+		if (run) { lerper.start(); }
+		return lerper;
+	}
+
+	/// <summary>
+	/// The curve is read at t / duration, so it runs over 0..1 in time; its value 0 gives startScale
+	/// and 1 gives endScale.
+	/// </summary>
+	public IEnumerator ScaleCurvedCoroutine() {
+		float t = 0F;
+		while (t < duration) {
+			if (!transform) { yield break; }
+			t = Util.Max(t + Time.deltaTime, duration);
+			transform.localScale = Util.Lerp(startScale, endScale, curve.Evaluate(t/duration));
+			yield return null;
+		}
+	}
+
+	public override void start() {
+		coroutine = ScaleCurvedCoroutine();
+		base.start();
+	}
+	public override IEnumerator startAsCoroutine() {
+		coroutine = ScaleCurvedCoroutine();
+		return base.startAsCoroutine();
+	}
+}
+
+// ================================================================================ //
+
+public class QLerp_ScaleCurvedI : QLerp {
+	#region Vars
+	protected Transform 		transform;
+	protected Vector3 			startScale;
+	protected Vector3 			endScale;
+	protected AnimationCurve 	curve;
+
+	protected float 			duration 	= 3F;
+	#endregion
+
+	public QLerp_ScaleCurvedI(Transform transform, float duration, Vector3 startScale, Vector3 endScale, AnimationCurve curve) {
+		this.transform = transform;
+		this.duration = duration;
+		this.startScale = startScale;
+		this.endScale = endScale;
+		this.curve = curve;
+		coroutine = ScaleCurvedICoroutine();
+	}
+
+	public static QLerp_ScaleCurvedI ScaleCurvedIFor(Transform transform, float duration, Vector3 startScale, Vector3 endScale, AnimationCurve curve, bool run) {
+		QLerp_ScaleCurvedI lerper = new QLerp_ScaleCurvedI(transform, duration, startScale, endScale, curve);
+		lerper.task = QTask.Make(lerper.coroutine, false);
+		if (run) { lerper.start(); }
+		return lerper;
+	}
+
+	/// <summary>
+	/// Runs on unscaled time, as QLerp_FadeI does, so it plays while the game is paused.
+	/// </summary>
+	public IEnumerator ScaleCurvedICoroutine() {
+		float t = 0F;
+		float lastTime = Time.realtimeSinceStartup;
+		while (t < duration) {
+			if (!transform) { yield break; }
+			t = Util.Max(t + (Time.realtimeSinceStartup - lastTime), duration);
+			lastTime = Time.realtimeSinceStartup;
+			transform.localScale = Util.Lerp(startScale, endScale, curve.Evaluate(t/duration));
+			yield return null;
+		}
+	}
+
+	public override void start() {
+		coroutine = ScaleCurvedICoroutine();
+		base.start();
+	}
+	public override IEnumerator startAsCoroutine() {
+		coroutine = ScaleCurvedICoroutine();
+		return base.startAsCoroutine();
+	}
+}

@@ -77,7 +77,7 @@ public class Weapon : MonoBehaviour
             case 7:
                 skinRend.transform.rotation = Quaternion.Euler(0, 0, 0);
                 // The bounce is created paused and only resumes while the chainsaw is held.
-                bounceAnimation = QLerp.Bounce(skinRend.transform, 0.5f, 0.8f, int.MaxValue, true);
+                bounceAnimation = QLerpExtensions.Bounce(skinRend.transform, 0.5f, 0.8f, int.MaxValue, true);
                 bounceAnimation.pause();
                 idleSource.clip = idleSounds[weaponType - 1];
                 strikeSource.loop = true;
@@ -105,13 +105,13 @@ public class Weapon : MonoBehaviour
         {
             startRotation = new Vector3(0, 0, 75);
             endRotation = new Vector3(0, 0, -5);
-            rotateAnimation = QLerp.RotateToCurved(transform, 0.3f, startRotation, endRotation, rotationCurve);
+            rotateAnimation = QLerpExtensions.RotateToCurved(transform, 0.3f, startRotation, endRotation, rotationCurve);
         }
         else if (weaponType == (int)Weapons.Chakram)
         {
             startRotation = new Vector3(0, 0, 45);
             endRotation = new Vector3(0, 0, -15);
-            rotateAnimation = QLerp.RotateToCurved(transform, 0.25f, startRotation, endRotation, rotationCurve);
+            rotateAnimation = QLerpExtensions.RotateToCurved(transform, 0.25f, startRotation, endRotation, rotationCurve);
         }
         else if (weaponType == (int)Weapons.Chainsaw)
         {
@@ -120,13 +120,13 @@ public class Weapon : MonoBehaviour
             // Sets the chainsaw at its start angle before the first swing.
             transform.rotation = Quaternion.Euler(startRotation);
 
-            rotateAnimation = QLerp.RotateToCurved(transform, 0.3f, startRotation, endRotation, rotationCurve);
+            rotateAnimation = QLerpExtensions.RotateToCurved(transform, 0.3f, startRotation, endRotation, rotationCurve);
         }
         else
         {
             startRotation = new Vector3(0, 0, 45);
             endRotation = new Vector3(0, 0, -10);
-            rotateAnimation = QLerp.RotateToCurved(transform, 0.2f, startRotation, endRotation, rotationCurve);
+            rotateAnimation = QLerpExtensions.RotateToCurved(transform, 0.2f, startRotation, endRotation, rotationCurve);
         }
     }
 

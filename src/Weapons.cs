@@ -1,0 +1,13 @@
+/// <summary>
+/// Weapon type numbers, as Player, Shop and QWindowItemDetails use them: 0 is no weapon, 1 the Hammer
+/// Axe, 3 the Desert Eagle, 4 the Machete, 5 the Shotgun, 7 the Chainsaw and 8 the SMG.
+/// </summary>
+public enum Weapons {
+	Fists		= 0,
+	Chakram		= 1,
+	GreatSword	= 3,
+	Knife		= 4,
+	GreatSman	= 5,
+	Chainsaw	= 7,
+	Cannon		= 8
+}

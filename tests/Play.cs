@@ -39,4 +39,46 @@ public abstract class Play : IDisposable
 	protected static string Text(string name) { return Find(name).GetComponent<TextMesh>().text; }
 
 	protected static string SpriteOf(string name) { return ((SpriteRenderer)Find(name).renderer).sprite.name; }
+
+	protected static T Only<T>() where T : Component
+	{
+		return Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
+	}
+
+	/// <summary>From the front page to the shop, through level tile N and its details window.</summary>
+	protected void OpenShop(int level)
+	{
+		Do("tap Play", "tap Level Tile(Clone) " + level, "wait 1", "tap Level Play", "wait 1");
+	}
+
+	/// <summary>From the front page into the game at that level; the scene is loaded, not yet started.</summary>
+	protected void StartLevel(int level)
+	{
+		OpenShop(level);
+		Do("tap Play");
+	}
+
+	/// <summary>Runs frames until the condition holds, at most that many seconds.</summary>
+	protected static void RunUntil(Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds * 60 && !condition(); i++) Engine.Frame();
+	}
+
+	/// <summary>
+	/// Plays the level as a player who taps every risen enemy and spares the kids, until the condition
+	/// holds or the time is up. Returns the number of enemies killed.
+	/// </summary>
+	protected int TapEnemiesUntil(Func<bool> condition, float seconds)
+	{
+		int kills = 0;
+		for (int i = 0; i < seconds * 60 && !condition(); i++)
+		{
+			MobInstance enemy = Engine.Objects.Select(o => o.GetComponent<MobInstance>())
+				.FirstOrDefault(m => m != null && m.collider2D.enabled && !m.killed && m.type is Enemy);
+			if (enemy == null) { Engine.Frame(); continue; }
+			Do("tap " + enemy.name);
+			if (enemy.killed) kills++;
+		}
+		return kills;
+	}
 }

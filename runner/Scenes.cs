@@ -398,6 +398,7 @@ public static class Scenes
 		weapon.skins = Sprites("hammer axe", "katana", null, "machete", "shotgun", "master katana", "chainsaw", "smg");
 		weapon.strikeSource = go.AddComponent<AudioSource>();
 		weapon.idleSource = go.AddComponent<AudioSource>();
+		weapon.idleSource.loop = true;
 		weapon.strikeSounds = Clips("strike");
 		weapon.idleSounds = Clips("idle");
 		weapon.trail = Make("Weapon Trail", null, 0, 0, -2);

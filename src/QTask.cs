@@ -36,9 +36,11 @@ public class QTask {
 		_doCoroutine = runner.StartCoroutine(startAsCoroutine());
 	}
 	/// <summary>
-	/// Runs the task inside the caller's own StartCoroutine; pause and kill still act on it.
+	/// Runs the task inside the caller's own StartCoroutine; pause and kill still act on it. A task
+	/// that is already running is not run twice: the caller waits for it to end.
 	/// </summary>
 	public IEnumerator startAsCoroutine() {
+		if (running) { return WaitWhileRunning(); }
 		running = true;
 		return Do();
 	}
@@ -49,6 +51,10 @@ public class QTask {
 	/// The task ends the next time it would go on.
 	/// </summary>
 	public void kill() 		{ running = false; }
+
+	IEnumerator WaitWhileRunning() {
+		while (running) { yield return null; }
+	}
 
 	IEnumerator Do() {
 		while (running) {

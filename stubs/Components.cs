@@ -49,7 +49,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public int renderQueue = 3000;
+		public int renderQueue = 2000;
 		public Material() { name = "Material"; }
 		public Material(Material source)
 		{

@@ -170,5 +170,18 @@ public class StartMenuTests : Play
 		Assert.Equal(0, window.state);
 		window.Close(false);
 		Assert.Equal(0, window.state);
+
+		Do("tap Info");
+		QWindowBasicInfoURL info = Only<QWindowBasicInfoURL>();
+		int closed = 0;
+		info.OnWindowClosed += () => closed++;
+		info.Close(true);
+		Do("wait 1");
+		Assert.Equal(1, info.state);
+		info.Close(true);
+		info.Close(true);
+		Do("wait 1");
+		Assert.Equal(1, closed);
+		Assert.Null(Only<QWindowBasicInfoURL>());
 	}
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 	/// <summary>Orthographic, looking along +z.</summary>
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 
 		/// <summary>The enabled camera on an active object tagged MainCamera.</summary>
@@ -69,7 +68,6 @@ namespace UnityEngine
 		public Material material
 		{
 			get { return m_Material ?? (m_Material = new Material(m_SharedMaterial)); }
-			set { m_Material = value; }
 		}
 		public Material[] materials { get { return new[] { material }; } }
 	}

@@ -56,7 +56,6 @@ namespace UnityEngine
 			components.Add(transform);
 			Engine.Register(this);
 		}
-		public GameObject() : this("New Game Object") { }
 
 		public bool activeSelf { get { return activeSelfFlag; } }
 		public bool activeInHierarchy

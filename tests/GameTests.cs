@@ -107,7 +107,7 @@ public class GameTests : Play
 	}
 
 	[Fact]
-	public void PauseStopsTimeAndSoundUntilResumeAndExitLeavesForTheMenu()
+	public void PauseStopsTimeAndSoundUntilResumeAgainRestartsAndExitLeaves()
 	{
 		StartLevel(0);
 		Do("wait 0.5", "tap Pause");
@@ -125,6 +125,10 @@ public class GameTests : Play
 		Assert.Equal(1, AudioListener.volume);
 		Assert.Null(Only<QWindowPause>());
 		Assert.NotNull(Find("Pause"));
+		Do("tap Pause", "wait 1", "tap Pause Again", "wait 1");
+		Assert.Equal(2, Output.Split("scene MainScene").Length - 1);
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(0, Game.G.level);
 		Do("tap Pause", "wait 1", "tap Pause Exit", "wait 1");
 		Assert.Contains("scene StartMenu", Output.Substring(Output.IndexOf("scene MainScene")));
 		Assert.NotNull(Find("Front Page"));

@@ -139,8 +139,9 @@ namespace UnityEngine
 		internal virtual Vector2 Size { get { return Vector2.zero; } }
 
 		/// <summary>The collider's box in the world, centred on its transform.</summary>
-		internal bool Contains(Vector2 point, Vector2 at)
+		internal bool Contains(Vector2 point)
 		{
+			Vector2 at = transform.position;
 			Vector3 s = transform.lossyScale;
 			float hx = Math.Abs(Size.x * s.x) / 2, hy = Math.Abs(Size.y * s.y) / 2;
 			return Math.Abs(point.x - at.x) <= hx && Math.Abs(point.y - at.y) <= hy;
@@ -209,7 +210,7 @@ namespace UnityEngine
 			Collider2D best = null;
 			foreach (Collider2D c in Colliders())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.Contains(origin, c.transform.position)) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.Contains(origin)) continue;
 				if (best == null || c.transform.position.z < best.transform.position.z) best = c;
 			}
 			return new RaycastHit2D { collider = best };

@@ -171,9 +171,6 @@ public class Game : MonoBehaviour {
 			// Counts how many times the level has been completed rather than storing a flag.
 			PlayerPrefs.SetInt(levelName + "-Completed", PlayerPrefs.GetInt(levelName + "-Completed") + 1);
 
-			if(score > PlayerPrefs.GetInt(levelName + "-BestScore"))
-				PlayerPrefs.SetInt(levelName + "-BestScore", score);
-
 		// With no stored time yet, GetFloat would return 0 and no run could beat it, so the first
 		// time is written directly.
 		if(PlayerPrefs.HasKey(levelName + "-BestTime"))
@@ -204,6 +201,9 @@ public class Game : MonoBehaviour {
 			// Reward per star grows with the level, for example level 0 gives 2 per star and level
 			// 23 gives 50. The cast happens before the star multiply.
 			GiveCoins((int)Mathf.Lerp(2, 50, level/23f) * starsGiven);
+
+			if(score > PlayerPrefs.GetInt(levelName + "-BestScore"))
+				PlayerPrefs.SetInt(levelName + "-BestScore", score);
 
 		SaveGame();
 

@@ -43,7 +43,7 @@ public class MobInstance : MonoBehaviour{
 	{
 		// The mob rises 1.5 units over one second; lowering plays the same animation at negative
 		// speed.
-		raiseAnimation = mobParent.MoveToCurvedRelative(1, mobParent.localPosition, mobParent.localPosition + new Vector3(0,  1.5f, 0), raiseCurve);
+		raiseAnimation = mobParent.MoveToCurvedRelative(1, mobParent.localPosition, mobParent.localPosition + new Vector3(0,  1.5f, 0), raiseCurve, false);
 
 		headStartScale = head.localScale;
 
@@ -51,7 +51,7 @@ public class MobInstance : MonoBehaviour{
 
 		
 
-		headRotation = head.RotateToCurved(0.5f, headStartRotation, headEndRotation, headRotationCurve);
+		headRotation = head.RotateToCurved(0.5f, headStartRotation, headEndRotation, headRotationCurve, false);
 
 		healthbar.Hide();
 

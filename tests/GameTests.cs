@@ -25,16 +25,27 @@ public class GameTests : Play
 	{
 		PlayerPrefs.SetInt("Coins", 42);
 		PlayerPrefs.SetInt("LastLevelUnlocked", 7);
+		Dictionary<MobInstance, float> firstRise = new Dictionary<MobInstance, float>();
+		System.Func<bool> allRisen = () =>
+		{
+			foreach (MobInstance m in Mobs().Where(m => m.running && !firstRise.ContainsKey(m)))
+				firstRise[m] = m.mobParent.localPosition.y;
+			return firstRise.Count == 4;
+		};
 		StartLevel(7);
-		Do("wait 0.1");
+		RunUntil(allRisen, 0.1f);
 		Assert.Equal("42", Text("Coins Text"));
 		Assert.Equal(3, Lives());
 		Assert.NotNull(Find("Bomb Button"));
 		Assert.Equal("church", SpriteOf("Background"));
 		Assert.True(Showing("Level 8"));
 		Assert.Equal(1, Mobs().Count(m => m.running));
-		Do("wait 0.6");
+		MobInstance first = Mobs().First(m => m.running);
+		RunUntil(allRisen, 0.6f);
 		Assert.Equal(2, Mobs().Count(m => m.running));
+		Assert.True(first.mobParent.localPosition.y > firstRise[first] + 0.5f);
+		RunUntil(allRisen, 10);
+		Assert.All(firstRise.Values, y => Assert.True(y < -1.2f));
 	}
 
 	[Fact]

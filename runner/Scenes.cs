@@ -401,7 +401,7 @@ public static class Scenes
 		weapon.idleSource.loop = true;
 		weapon.strikeSounds = Clips("strike");
 		weapon.idleSounds = Clips("idle");
-		weapon.trail = Make("Weapon Trail", null, 0, 0, -2);
+		weapon.trail = Make("Weapon Trail", go.transform, 0, 0, 0);
 		Sprite(weapon.trail, "trail");
 		weapon.trail.SetActive(false);
 		weapon.rotationCurve = Linear();

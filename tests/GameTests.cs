@@ -277,6 +277,7 @@ public class GameTests : Play
 			Assert.Equal(type != 2, target.killed);
 			Assert.Equal(type != 2, Player.P.weaponScript.strikeSource.isPlaying);
 			Assert.Equal(type == 7, Player.P.weaponScript.skinRend.enabled);
+			if (type != 2) Assert.Equal(Player.P.weaponScript.transform.position.x, Find("Weapon Trail").transform.position.x, 3);
 			Engine.SetPointer(new Vector2(at.x, at.y), false);
 		}
 	}

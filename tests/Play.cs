@@ -1,5 +1,5 @@
 // The harness every test starts from: empty prefs, a fresh engine and the start menu, as the runner
-// starts, with what the game prints captured.
+// starts, with what the game prints captured. A test during which a script reported an error fails.
 using System;
 using System.IO;
 using System.Linq;
@@ -12,15 +12,23 @@ public abstract class Play : IDisposable
 {
 	readonly TextWriter console = Console.Out;
 	readonly StringWriter output = new StringWriter();
+	readonly TextWriter errorConsole = Console.Error;
+	readonly StringWriter errors = new StringWriter();
 
 	protected Play()
 	{
 		Console.SetOut(output);
+		Console.SetError(errors);
 		PlayerPrefs.DeleteAll();
 		Host.Start();
 	}
 
-	public void Dispose() { Console.SetOut(console); }
+	public void Dispose()
+	{
+		Console.SetOut(console);
+		Console.SetError(errorConsole);
+		Assert.Equal("", errors.ToString());
+	}
 
 	/// <summary>What the game and the stand-ins have printed so far.</summary>
 	protected string Output { get { return output.ToString(); } }

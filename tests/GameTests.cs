@@ -73,14 +73,15 @@ public class GameTests : Play
 	public void HittingAKidCostsALife()
 	{
 		StartLevel(0);
-		Do("wait 0.1");
+		TapEnemiesUntil(() => Game.G.score >= 120, 10);
 		MobInstance kid = Mobs().First(m => !m.running);
 		kid.ChangeMob(Spawner.S.kid1);
 		RunUntil(() => kid.collider2D.enabled, 2);
+		int score = Game.G.score;
 		Do("tap " + kid.name);
 		Assert.Equal(2, Player.P.lives);
 		Assert.Equal(2, Lives());
-		Assert.Equal(0, Game.G.score);
+		Assert.Equal(score - 100, Game.G.score);
 		Assert.True(Showing("-1"));
 		Assert.Contains("android: QVibrate(300)", Output);
 	}
@@ -189,6 +190,9 @@ public class GameTests : Play
 	public void StarsFollowTheLivesLostAndTheLastLevelPaysABonus()
 	{
 		PlayerPrefs.SetInt("LastLevelUnlocked", 23);
+		PlayerPrefs.SetInt("Level-23-Completed", 2);
+		PlayerPrefs.SetInt("Level-23-BestScore", 99999);
+		PlayerPrefs.SetFloat("Level-23-BestTime", 0.01f);
 		StartLevel(23);
 		Do("wait 0.1");
 		Player.P.TakeLives(1);
@@ -201,9 +205,17 @@ public class GameTests : Play
 		Assert.Equal(1055, PlayerPrefs.GetInt("Coins"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Level-23-Stars"));
 		Assert.Equal(23, PlayerPrefs.GetInt("LastLevelUnlocked"));
+		Assert.Equal(3, PlayerPrefs.GetInt("Level-23-Completed"));
+		Assert.Equal(99999, PlayerPrefs.GetInt("Level-23-BestScore"));
+		Assert.Equal(0.01f, PlayerPrefs.GetFloat("Level-23-BestTime"));
 		Do("wait 1");
 		Assert.Null(Find("Win Next"));
-		Assert.NotNull(Find("Win Again"));
+		Do("tap Win Again", "wait 1");
+		Assert.Equal(2, Output.Split("scene MainScene").Length - 1);
+		Assert.Equal(23, Game.G.level);
+		Game.G.Win();
+		Do("wait 1", "tap Win Exit", "wait 1");
+		Assert.NotNull(Find("Front Page"));
 	}
 
 	[Fact]
@@ -220,10 +232,15 @@ public class GameTests : Play
 		Assert.True(PlayerPrefs.GetInt("Level-0-BestScore") > 0);
 		Assert.Equal("5 Coins", Text("Lose Coins"));
 		Assert.Null(Find("Pause"));
+		string best = Text("Lose Score");
 		Do("tap Lose Again", "wait 1");
 		Assert.Equal(2, Output.Split("scene MainScene").Length - 1);
 		Assert.Equal(0, Game.G.level);
 		Assert.Equal(1, Game.gameState);
+		RunUntil(() => Game.gameState == 2, 30);
+		Do("wait 1", "tap Lose Exit", "wait 1");
+		Assert.Equal(best, PlayerPrefs.GetInt("Level-0-BestScore").ToString());
+		Assert.NotNull(Find("Front Page"));
 	}
 
 	[Fact]
@@ -294,10 +311,15 @@ public class GameTests : Play
 		Assert.Equal(0, Lives());
 		Assert.Null(Find("Bomb Button"));
 		Assert.True(Showing("Weapon Test Level"));
-		int kills = TapEnemiesUntil(() => Find("Shop") != null, 60);
+		int kills = TapEnemiesUntil(() => Player.P.weaponScript.skinRend.enabled, 5);
+		Assert.True(Player.P.weaponScript.skinRend.enabled);
+		kills += TapEnemiesUntil(() => Find("Shop") != null, 60);
 		Assert.Equal(16, kills);
 		Assert.Equal(3, PlayerPrefs.GetInt("CurrentLevel"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Coins"));
+		Do("tap Weapon2", "wait 1", "tap Item Try");
+		RunUntil(() => Find("Shop") != null, 300);
+		Assert.NotNull(Find("Shop"));
 	}
 
 	[Fact]

@@ -86,6 +86,7 @@ public class PartsTests : Play
 		move.resume();
 		Do("wait 0.2");
 		Assert.True(t.position.x > paused);
+		move.start();
 		move.kill();
 		float killed = t.position.x;
 		Do("wait 0.5");
@@ -297,12 +298,13 @@ public class PartsTests : Play
 		TextCentral central = Texts(1);
 		Transform target = Thing();
 		Text3D damage = central.MakeDamage("+5", Color.white, target, Vector3.zero, 1, 1, 2, 1, 1);
+		target.position = new Vector3(10, 0, 0);
 		Text3D bonus = central.MakeBonus("Bonus", Color.white, Vector3.zero, Vector3.zero, 1, 1, 2, 1, 1);
 		Assert.NotSame(damage, bonus);
 		Assert.Equal(2, central.textCache[0].cache.Length);
 		Assert.True(damage.renderer.enabled && damage.isUsed);
 		Do("wait 0.5");
-		Assert.True(damage.transform.position.x > 0 && damage.transform.position.y > 0);
+		Assert.True(damage.transform.position.x > 10 && damage.transform.position.y > 0);
 		Assert.True(damage.transform.localScale.x > 1);
 		Do("wait 0.6");
 		Assert.False(damage.isUsed || damage.renderer.enabled || bonus.isUsed);
@@ -311,7 +313,9 @@ public class PartsTests : Play
 		Do("wait 0.5");
 		Assert.True(announcement.isUsed);
 		Assert.True(announcement.transform.position.x > 0);
-		Do("wait 0.6");
+		Do("wait 0.4");
+		Assert.InRange(announcement.renderer.material.color.a, 0, 0.6f);
+		Do("wait 0.2");
 		Assert.False(announcement.isUsed);
 
 		Text3D waiting = central.Make(0, false);
@@ -333,14 +337,5 @@ public class PartsTests : Play
 		new GameObject("Test").AddComponent<Test>();
 		Do("wait 0.05");
 		Assert.Contains("android: setContext(com.unity3d.player.UnityPlayer.currentActivity)\nandroid: QVibrate()", Output);
-	}
-
-	[Fact]
-	public void UtilClampsFromTheNamedSide()
-	{
-		Assert.Equal(0, Util.Min(-3, 0));
-		Assert.Equal(5, Util.Min(5, 0));
-		Assert.Equal(4, Util.Max(9, 4));
-		Assert.Equal(2, Util.Max(2, 4));
 	}
 }

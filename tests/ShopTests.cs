@@ -35,12 +35,12 @@ public class ShopTests : Play
 	[Fact]
 	public void BuyingAWeaponNeedsEnoughCoins()
 	{
-		PlayerPrefs.SetInt("Coins", 300);
+		PlayerPrefs.SetInt("Coins", 250);
 		OpenShop(0);
 		OpenItem("Weapon3");
 		Do("tap Item Buy");
 		Assert.Equal(0, PlayerPrefs.GetInt("Shop_ItemBought-3"));
-		Assert.Equal(300, PlayerPrefs.GetInt("Coins"));
+		Assert.Equal(250, PlayerPrefs.GetInt("Coins"));
 		Assert.Contains("android: QVibrate(100)", Output);
 		Do("tap Item Exit", "wait 1");
 		QWindowItemDetails window = OpenItem("Weapon2");
@@ -49,8 +49,8 @@ public class ShopTests : Play
 		Assert.Equal(1, PlayerPrefs.GetInt("Shop_ItemBought-2"));
 		Assert.Equal(2, PlayerPrefs.GetInt("Player_WeaponType"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Shop_ItemBought-2-EffectsOn"));
-		Assert.Equal(50, PlayerPrefs.GetInt("Coins"));
-		Assert.Equal("Total coins : 50", Text("Shop Coins"));
+		Assert.Equal(0, PlayerPrefs.GetInt("Coins"));
+		Assert.Equal("Total coins : 0", Text("Shop Coins"));
 		Assert.Equal("Equiped", Text("Weapon2 Details"));
 		Assert.Contains("android: QVibrate(250)", Output);
 	}

@@ -20,6 +20,8 @@ public class StartMenuTests : Play
 		Assert.Equal(1, PlayerPrefs.GetInt("VibrationsOn"));
 		Assert.True(PlayerPrefs.HasKey("LastLevelUnlocked"));
 		Assert.True(PlayerPrefs.HasKey("CurrentLevel"));
+		Assert.Equal(0, PlayerPrefs.GetInt("LastLevelUnlocked"));
+		Assert.Equal(0, PlayerPrefs.GetInt("CurrentLevel"));
 		Assert.NotNull(Find("Front Page"));
 		Assert.Equal("sound on", SpriteOf("Sound"));
 		Assert.Equal("vibrations on", SpriteOf("Vibrations"));
@@ -65,7 +67,7 @@ public class StartMenuTests : Play
 	}
 
 	[Fact]
-	public void QuitShowsTheLoadedAdThenQuitsWhenItCloses()
+	public void QuitShowsTheLoadedAdThenQuitsWhenItClosesElseQuitsAtOnce()
 	{
 		Do("tap Quit");
 		Assert.False(Engine.hasQuit);
@@ -74,6 +76,14 @@ public class StartMenuTests : Play
 		Assert.Contains("ad: interstitial shown", Output);
 		Assert.True(Engine.hasQuit);
 		Assert.EndsWith("quit\n", Output);
+
+		Host.Start();
+		Do("wait 0.05");
+		GoogleAds.G = new GameObject("Ads Without An Ad").AddComponent<GoogleAds>();
+		int before = Output.Length;
+		Do("tap Quit", "wait 0.35");
+		Assert.True(Engine.hasQuit);
+		Assert.DoesNotContain("ad:", Output.Substring(before));
 	}
 
 	[Fact]

@@ -140,9 +140,8 @@ public class LevelSelector : MonoBehaviour {
 		StartMenuInput.OnMainLeave += OnTileLeave;
 		// World units per pixel: the orthographic view height is twice orthographicSize.
 		float screenUy = Camera.main.orthographicSize * 2f / Screen.height;
-		// Screen.width/Screen.height is integer division, so on a 1280x720 screen this ratio is 1,
-		// not 1.78.
-		float screenUx = screenUy * (Screen.width/Screen.height);
+		// Pixels are square, so a pixel is as wide as it is high at every aspect ratio.
+		float screenUx = screenUy;
 		Vector3 startVector = new Vector3(transform.position.x+screenUx*(leftLimit-0.5f)*Screen.width, transform.position.y+screenUy*(topLimit-0.5f)*Screen.height, 0);
 		// Tile spacing spreads the limit span evenly, e.g. limits 0.1 to 1 with 6 tiles gives 0.15
 		// of the span per column.

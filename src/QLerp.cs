@@ -584,10 +584,10 @@ public class QLerp_MoveToCurved : QLerp {
 		else if (t == 0F) { t = float.Epsilon; }
 		while (t < duration && t > 0F) {
 			if (!transform) { yield break; }
-			transform.position = Util.Lerp(startPos, endPos, curve.Evaluate(t/duration));
 			// The clamp keeps t inside [0, duration], which ends the loop at whichever end the
-			// sign of speed moves toward.
+			// sign of speed moves toward, after the last frame is written at that end.
 			t = Mathf.Clamp(t + Time.deltaTime*speed, 0F, duration);
+			transform.position = Util.Lerp(startPos, endPos, curve.Evaluate(t/duration));
 			yield return null;
 		}
 	}
@@ -662,8 +662,8 @@ public class QLerp_MoveToCurvedRelative : QLerp {
 		else if (t == 0F) { t = float.Epsilon; }
 		while (t < duration && t > 0F) {
 			if (!transform) { yield break; }
-			transform.localPosition = Util.Lerp(startPos, endPos, curve.Evaluate(t/duration));
 			t = Mathf.Clamp(t + Time.deltaTime*speed, 0F, duration);
+			transform.localPosition = Util.Lerp(startPos, endPos, curve.Evaluate(t/duration));
 			yield return null;
 		}
 	}
@@ -736,8 +736,8 @@ public class QLerp_RotateToCurved : QLerp {
 		else if (t == 0F) { t = float.Epsilon; }
 		while (t < duration && t > 0F) {
 			if (!transform) { yield break; }
-			transform.localRotation = Quaternion.Lerp(startRot, endRot, curve.Evaluate(t/duration));
 			t = Mathf.Clamp(t + Time.deltaTime*speed, 0F, duration);
+			transform.localRotation = Quaternion.Lerp(startRot, endRot, curve.Evaluate(t/duration));
 			yield return null;
 		}
 	}

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Builds each level's spawn pool from levelPools, feeds mobs into free instances, and applies
@@ -156,8 +157,8 @@ public class Spawner : MonoBehaviour {
     {
         string[] pool = levelPools[Game.G.level].Split(' ');
 
-        speed = float.Parse(pool[0]);
-        spawnDelay = float.Parse(pool[1]);
+        speed = float.Parse(pool[0], CultureInfo.InvariantCulture);
+        spawnDelay = float.Parse(pool[1], CultureInfo.InvariantCulture);
 
         // Consumes tokens in count-name pairs, moving x past the count inside the loop. Any name
         // not in the switch adds null entries to the pool.

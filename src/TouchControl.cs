@@ -32,7 +32,7 @@ public class TouchControl : MonoBehaviour
 		if(Game.G.isPC)
 		{
 			Vector2 mousePos = Util.ToVector2(Input.mousePosition);
-			hit[0] = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition),Vector2.zero, (int)mask);
+			hit[0] = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition),Vector2.zero, 0f, mask);
 			// Counts the mouse as one touch on the press frame, while held and on the release
 			// frame.
 			if (Input.GetMouseButtonDown(0) || Input.GetMouseButton(0) || Input.GetMouseButtonUp(0))
@@ -49,7 +49,7 @@ public class TouchControl : MonoBehaviour
 			{
 				Touch touch = Input.GetTouch(i);
 				TouchPhase phase = touch.phase;
-				hit[i] = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(touch.position),Vector2.zero, 0);
+				hit[i] = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(touch.position),Vector2.zero, 0f, mask);
 			}
 		}
 	}

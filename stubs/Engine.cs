@@ -54,6 +54,7 @@ namespace UnityEngine
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear();
 			pendingScene = null; quitRequested = hasQuit = false; loading = false;
 			Time.Reset();
+			Screen.SetResolution(1280, 720, true);
 			AudioListener.pause = false; AudioListener.volume = 1;
 			pointer = lastPointer = Vector2.zero; pointerDown = wasDown = false;
 			Random.seed = 0;
@@ -452,8 +453,10 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get { return 1280; } }
-		public static int height { get { return 720; } }
+		public static int width { get; private set; } = 1280;
+		public static int height { get; private set; } = 720;
+		/// <summary>The size the device reports from now on; Engine.Reset goes back to 1280x720.</summary>
+		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
 	}
 
 	public static class Debug

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -32,8 +33,17 @@ public class GameTests : Play
 				firstRise[m] = m.mobParent.localPosition.y;
 			return firstRise.Count == 4;
 		};
-		StartLevel(7);
-		RunUntil(allRisen, 0.1f);
+		CultureInfo device = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			StartLevel(7);
+			RunUntil(allRisen, 0.1f);
+		}
+		finally { CultureInfo.CurrentCulture = device; }
+		Assert.Equal(0.6f, Spawner.S.spawnDelay);
 		Assert.Equal("42", Text("Coins Text"));
 		Assert.Equal(3, Lives());
 		Assert.NotNull(Find("Bomb Button"));
@@ -44,8 +54,10 @@ public class GameTests : Play
 		RunUntil(allRisen, 0.6f);
 		Assert.Equal(2, Mobs().Count(m => m.running));
 		Assert.True(first.mobParent.localPosition.y > firstRise[first] + 0.5f);
-		RunUntil(allRisen, 10);
+		float top = -9;
+		RunUntil(() => { top = System.Math.Max(top, first.mobParent.localPosition.y); return allRisen(); }, 10);
 		Assert.All(firstRise.Values, y => Assert.True(y < -1.2f));
+		Assert.Equal(0, top);
 	}
 
 	[Fact]
@@ -54,6 +66,10 @@ public class GameTests : Play
 		StartLevel(0);
 		RunUntil(() => Risen<Zombie1>() != null, 3);
 		MobInstance zombie = Risen<Zombie1>();
+		TouchControl.TC.mask = 1 << Scenes.WindowLayer;
+		Do("tap " + zombie.name);
+		Assert.False(zombie.killed);
+		TouchControl.TC.mask = -1;
 		Do("tap " + zombie.name);
 		Assert.True(zombie.killed);
 		Assert.Equal(1, Game.G.coins);

@@ -47,13 +47,13 @@ public class PartsTests : Play
 		leader.position = new Vector3(0, 5, 0);
 		Do("wait 1.6");
 		Assert.InRange(mover.position.x, 1.95f, 2.1f);
-		Assert.InRange(curved.position.x, 3.8f, 4);
-		Assert.InRange(child.position.y, 2.8f, 3);
+		Assert.Equal(4, curved.position.x);
+		Assert.Equal(3, child.position.y);
 		Assert.Equal(10, child.position.x, 3);
 		Assert.Equal(5, follower.position.y, 3);
 		Assert.Equal(2, scaler.localScale.x, 3);
 		Assert.Equal(3, curvedScaler.localScale.x, 3);
-		Assert.InRange((rotator.localRotation * Right).y, 0.99f, 1);
+		Assert.Equal(1, (rotator.localRotation * Right).y, 5);
 		Assert.Equal(0.5f, bouncer.localScale.x, 3);
 		Assert.InRange(faded.material.color.a, 0, 0.05f);
 	}

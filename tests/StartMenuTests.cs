@@ -103,6 +103,9 @@ public class StartMenuTests : Play
 		Do("tap Back", "wait 0.1");
 		Assert.NotNull(Find("Front Page"));
 		Assert.Empty(Tiles());
+		Screen.SetResolution(1440, 720, true);
+		Do("tap Play");
+		Assert.All(Tiles(), t => Assert.InRange(Camera.main.WorldToScreenPoint(t.transform.position).x, 0, Screen.width));
 	}
 
 	[Fact]

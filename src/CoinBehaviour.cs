@@ -58,7 +58,7 @@ public class CoinBehaviour : MonoBehaviour {
 			StartCoroutine(Reset(0.75f));
 		}
 		// Harder hits squash the coin further, down to 0.8 of its starting scale.
-		bounce.SetScale(skinStartScale, skinStartScale * (0.8f + Util.Max(1 - c.relativeVelocity.magnitude/5, 1)*0.2f));
+		bounce.SetScale(skinStartScale, skinStartScale * (0.8f + Util.Min(1 - c.relativeVelocity.magnitude/5, 0)*0.2f));
 		bounce.start();
 	}
 

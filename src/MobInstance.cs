@@ -99,6 +99,8 @@ public class MobInstance : MonoBehaviour{
 	{
 		while(raiseAnimation.t/raiseAnimation.duration < 0.25f)
 		{
+			if(state == 2)
+				yield break;
 			yield return null;
 		}
 
@@ -107,6 +109,8 @@ public class MobInstance : MonoBehaviour{
 
 		while(raiseAnimation.t/raiseAnimation.duration < 0.4f)
 		{
+			if(state == 2)
+				yield break;
 			yield return null;
 		}
 

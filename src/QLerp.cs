@@ -18,7 +18,7 @@ public class QLerp {
 	/// drive the target at once.
 	/// </summary>
 	public virtual void start() {
-		if (task.running) {
+		if (task != null && task.running) {
 			task.kill();
 			task = QTask.Make(coroutine);
 		} else {
@@ -195,6 +195,7 @@ public class QLerp_Bounce : QLerp {
 			// cycle ends at endScale.
 			if (c >= cycles) { break; }
 			while (t > 0) {
+				if (!transform) { yield break; }
 				t = Util.Min(t - Time.deltaTime, 0F);
 				transform.localScale = Util.Lerp(startScale, endScale, t/halfTime);
 				yield return null;

@@ -78,7 +78,7 @@ public class TextCentral : MonoBehaviour
 		float moveSpeed, float startScale, float endScale, float startAlpha, float duration)
 	{
 		Text3D T = Allocate(0);
-		T.Make(text, pos, 1, color, TextAnchor.MiddleCenter, false);
+		T.Make(text, pos + offset, 1, color, TextAnchor.MiddleCenter, false);
 		Vector3 startScaleV = new Vector3(startScale, startScale, startScale);
 		Vector3 endScaleV = new Vector3(endScale, endScale, endScale);
 		Transform transform = T.transform;

@@ -101,13 +101,13 @@ public class Weapon : MonoBehaviour
 
         strikeSource.clip = strikeSounds[weaponType - 1];
 
-        if (weaponType == (int)Weapons.Knife)
+        if (weaponType == (int)Weapons.Machete)
         {
             startRotation = new Vector3(0, 0, 75);
             endRotation = new Vector3(0, 0, -5);
             rotateAnimation = QLerpExtensions.RotateToCurved(transform, 0.3f, startRotation, endRotation, rotationCurve);
         }
-        else if (weaponType == (int)Weapons.Chakram)
+        else if (weaponType == (int)Weapons.HammerAxe)
         {
             startRotation = new Vector3(0, 0, 45);
             endRotation = new Vector3(0, 0, -15);
@@ -134,11 +134,11 @@ public class Weapon : MonoBehaviour
     {
         if (Game.gameState != GameState.Playing)
             return;
-        // With effects off, the chainsaw and cannon only move the trail to the touch point and
+        // With effects off, the chainsaw and the SMG only move the trail to the touch point and
         // skip the rest.
         if (!effectOn)
         {
-            if (weaponType == (int)Weapons.Chainsaw || weaponType == (int)Weapons.Cannon)
+            if (weaponType == (int)Weapons.Chainsaw || weaponType == (int)Weapons.SMG)
             {
                 if (Input.GetMouseButton(0))
                 {
@@ -195,7 +195,7 @@ public class Weapon : MonoBehaviour
             // Scale moves between 1.1 and 0.8 based on the distance of y from 0 relative to 4.
             transform.localScale = Util.Lerp(new Vector3(1.1f,1.1f,1.1f), new Vector3(0.8f,0.8f,0.8f), 1 - Util.Max(Mathf.Abs(transform.position.y), 4)/4);
         }
-        else if (weaponType == (int)Weapons.Cannon)
+        else if (weaponType == (int)Weapons.SMG)
         {
 
 
@@ -230,7 +230,7 @@ public class Weapon : MonoBehaviour
         if (weaponType == (int)Weapons.Fists)
             return;
 
-        if (weaponType == (int)Weapons.Cannon)
+        if (weaponType == (int)Weapons.SMG)
             return;
 
         // Friendly targets never trigger a swing.
@@ -243,8 +243,8 @@ public class Weapon : MonoBehaviour
         }
         else
         {
-            // Great weapons play only the strike sound and do not move or swing.
-            if (weaponType == (int)Weapons.GreatSword || weaponType == (int)Weapons.GreatSman)
+            // The Desert Eagle and the Shotgun play only the strike sound and do not move or swing.
+            if (weaponType == (int)Weapons.DesertEagle || weaponType == (int)Weapons.Shotgun)
             {
                 if (strikeSource.clip != null)
                     strikeSource.Play();
@@ -252,7 +252,7 @@ public class Weapon : MonoBehaviour
             }
 
             Vector3 pos = target.weaponSlot.position;
-            if (weaponType == (int)Weapons.Knife)
+            if (weaponType == (int)Weapons.Machete)
             {
                 transform.position = new Vector3(pos.x + 0.35f, target.head.position.y + 0.2f, transform.position.z);
             }

@@ -4,10 +4,10 @@
 /// </summary>
 public enum Weapons {
 	Fists		= 0,
-	Chakram		= 1,
-	GreatSword	= 3,
-	Knife		= 4,
-	GreatSman	= 5,
+	HammerAxe	= 1,
+	DesertEagle	= 3,
+	Machete		= 4,
+	Shotgun		= 5,
 	Chainsaw	= 7,
-	Cannon		= 8
+	SMG			= 8
 }

@@ -105,11 +105,11 @@ public class Spawner : MonoBehaviour {
 			
 			// The bridge object is kept in vibrate and its context set to the current activity;
 			// Vibrate calls it later.
-			using(AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.IxroRex.zombiesmasher.Bridge"))
+			using(AndroidJavaClass vibrateClass = new AndroidJavaClass("com.IxroRex.zombiesmasher.Bridge"))
 			{
-				if (cls_UnityPlayer != null)
+				if (vibrateClass != null)
 				{
-            		vibrate = cls_UnityPlayer.CallStatic<AndroidJavaObject>("instance");
+            		vibrate = vibrateClass.CallStatic<AndroidJavaObject>("instance");
             		vibrate.Call("setContext",activityContext);
 				}
 			}

@@ -31,7 +31,7 @@ public class Healthbar : MonoBehaviour
         dX = Bar.localScale.x / Bar.lossyScale.x;
         dY = Bar.localScale.y / Bar.lossyScale.y;
         dZ = Bar.localScale.z / Bar.lossyScale.z;
-        Bar.localScale = new Vector3(length * dX, thickness * dY, 1 * dZ);
+        Bar.localScale = new Vector3(length * dX, thickness * dY, dZ);
 		if(hidden)
 			Hide();
     }
@@ -43,7 +43,7 @@ public class Healthbar : MonoBehaviour
         dX = Bar.localScale.x / Bar.lossyScale.x;
         dY = Bar.localScale.y / Bar.lossyScale.y;
         dZ = Bar.localScale.z / Bar.lossyScale.z;
-        Bar.localScale = new Vector3(length * dX, thickness * dY, 1 * dZ);
+        Bar.localScale = new Vector3(length * dX, thickness * dY, dZ);
 		if(hidden)
 			Hide();
     }

@@ -281,7 +281,7 @@ public class MobInstance : MonoBehaviour{
 				break;
 			// With direction -1 the frame goes 1 to 0, and stopFrame 0 ends the loop before any
 			// negative index.
-			mainHeadAnimationFrame = (mainHeadAnimationFrame + 1 * direction) % frameCount;
+			mainHeadAnimationFrame = (mainHeadAnimationFrame + direction) % frameCount;
 
 		}
 	}

@@ -168,7 +168,7 @@ public class QWindowItemDetails : QWindowBasic {
 			// Extra lives bought, counted above a base of 3. The price is the base price times 4
 			// to that power; for example, 2 extra lives gives base times 16.
 			int lives = PlayerPrefs.GetInt("Player_Lives") - 3;
-			int price = Shop.S.upgrades[0].price*(int)Mathf.Pow(4f, (float)(lives));
+			int price = Shop.S.upgrades[0].price*(int)Mathf.Pow(4f, lives);
 			// At 4 or more extra lives the window shows no price and no buy button.
 			if(lives < 4)
 				priceText.text = price.ToString();

@@ -52,8 +52,6 @@ public class QWindowLevelDetails : QWindowBasic {
 
 	private int level;
 
-	static Dictionary<string, int> co;
-
 	private int closeInstructions;
 
 	protected override void Awake ()

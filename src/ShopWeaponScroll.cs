@@ -47,7 +47,7 @@ public class ShopWeaponScroll : MonoBehaviour {
 	
 	void Awake () {
 		screenUy = Camera.main.orthographicSize*2f;
-		screenUx = screenUy * ((float) Screen.width / (float) Screen.height);
+		screenUx = screenUy * ((float) Screen.width / Screen.height);
 	}
 	
 	// Use this for initialization

@@ -31,7 +31,6 @@ public class TouchControl : MonoBehaviour
 		touchCount = 0;
 		if(Game.G.isPC)
 		{
-			Vector2 mousePos = Util.ToVector2(Input.mousePosition);
 			hit[0] = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition),Vector2.zero, 0f, mask);
 			// Counts the mouse as one touch on the press frame, while held and on the release
 			// frame.
@@ -48,7 +47,6 @@ public class TouchControl : MonoBehaviour
 			for (int i = 0; i < Util.Max(Input.touchCount, maxTouches); i++)
 			{
 				Touch touch = Input.GetTouch(i);
-				TouchPhase phase = touch.phase;
 				hit[i] = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(touch.position),Vector2.zero, 0f, mask);
 			}
 		}

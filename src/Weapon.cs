@@ -47,8 +47,7 @@ public class Weapon : MonoBehaviour
         // weapon.
         if (Game.G.level != -1)
         {
-            int wasBought = PlayerPrefs.GetInt("Shop_ItemBought-" + weaponType + "-EffectsOn");
-            effectOn = (wasBought == 1) ? true : false;
+            effectOn = PlayerPrefs.GetInt("Shop_ItemBought-" + weaponType + "-EffectsOn") == 1;
         }
         else
             effectOn = true;

@@ -167,10 +167,10 @@ public class QWindowItemDetails : QWindowBasic {
 			damageText.gameObject.SetActive(false);
 			// Extra lives bought, counted above a base of 3. The price is the base price times 4
 			// to that power; for example, 2 extra lives gives base times 16.
-			int lives = PlayerPrefs.GetInt("Player_Lives") - 3;
-			int price = Shop.S.upgrades[0].price*(int)Mathf.Pow(4f, lives);
+			int livesBought = PlayerPrefs.GetInt("Player_Lives") - 3;
+			int price = Shop.S.upgrades[0].price*(int)Mathf.Pow(4f, livesBought);
 			// At 4 or more extra lives the window shows no price and no buy button.
-			if(lives < 4)
+			if(livesBought < 4)
 				priceText.text = price.ToString();
 			else
 			{
@@ -188,11 +188,10 @@ public class QWindowItemDetails : QWindowBasic {
 		{
 			TextShadow.SetShadowText(title, "Bomb");
 			damageText.gameObject.SetActive(false);
-			// Named lives but holds the bomb count shown in the text.
-			int lives = PlayerPrefs.GetInt("Player_Bombs");
+			int bombs = PlayerPrefs.GetInt("Player_Bombs");
 			priceText.text = Shop.S.consumables[0].price.ToString();
-			TextShadow.SetShadowText(mainText, "Blow up all the spawned zombies \n \n Tap on the icon in the lower left \n corner of the screen to use \n \n In inventory : " + lives);
-			mainText.text = "Blow up all the spawned zombies \n \n Tap on the icon in the lower left \n corner of the screen to use \n \n<color=red>In inventory : " + lives + "</color>";
+			TextShadow.SetShadowText(mainText, "Blow up all the spawned zombies \n \n Tap on the icon in the lower left \n corner of the screen to use \n \n In inventory : " + bombs);
+			mainText.text = "Blow up all the spawned zombies \n \n Tap on the icon in the lower left \n corner of the screen to use \n \n<color=red>In inventory : " + bombs + "</color>";
 			Vector3 vec = mainText.transform.localPosition;
 			vec.y = -0.75f;
 			mainText.transform.localPosition = vec;

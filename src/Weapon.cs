@@ -320,7 +320,7 @@ public class Weapon : MonoBehaviour
             {
                 strikeSource.Play();
                 idleSource.Pause();
-                yield return StartCoroutine(FadeIn(strikeSource, 0.25f, 0.25f));
+                yield return StartCoroutine(FadeTo(strikeSource, 0.25f, 0.25f));
 
                 // Holds the cutting sound until a swing ends or the touch is released.
                 while (playChainsawGo)
@@ -330,22 +330,21 @@ public class Weapon : MonoBehaviour
                 if (Input.GetMouseButton(0))
                     idleSource.Play();
 
-                // FadeIn moves the volume to any target, so a target of 0 fades out.
-                yield return StartCoroutine(FadeIn(strikeSource, 0, 0.25f));
+                yield return StartCoroutine(FadeTo(strikeSource, 0, 0.25f));
                 strikeSource.Stop();
             }
             yield return null;
         }
     }
 
-    IEnumerator FadeIn(AudioSource s, float maxV, float fadeTime)
+    IEnumerator FadeTo(AudioSource s, float volume, float fadeTime)
     {
         float vi = s.volume;
         float t = 0;
         while (t < fadeTime)
         {
             t = Util.Max(t + Time.deltaTime, fadeTime);
-            s.volume = Mathf.Lerp(vi, maxV, t / fadeTime);
+            s.volume = Mathf.Lerp(vi, volume, t / fadeTime);
             yield return null;
         }
     }

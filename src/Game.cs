@@ -100,7 +100,7 @@ public class Game : MonoBehaviour {
 
 	void StartGame()
 	{
-		gameState = 1;
+		gameState = GameState.Playing;
 
 		startTime = Time.time;
 
@@ -271,7 +271,7 @@ public class Game : MonoBehaviour {
 		// stay muted.
 		SetAudio();
 
-		gameState = 1;
+		gameState = GameState.Playing;
 
 		pauseButton.SetActive(true);
 		Player.P.SetControl(true);

@@ -119,8 +119,8 @@ public class Player : MonoBehaviour {
 					}
 				}
 
-				// Weapons 7 and 8 keep firing every frame the button is held, not only on press.
-				if(weaponType == 7 || weaponType == 8)
+				// The Chainsaw and the SMG keep firing every frame the button is held, not only on press.
+				if(weaponType == (int)Weapons.Chainsaw || weaponType == (int)Weapons.SMG)
 				{
 					if(Input.GetMouseButton(0))
 					{
@@ -182,7 +182,7 @@ public class Player : MonoBehaviour {
 	
 	public void TakeLives(int amount)
 	{
-		if(Game.gameState != 1)return;
+		if(Game.gameState != GameState.Playing)return;
 		// Util.Min is used to keep lives from going below zero. The hearts from the new count up
 		// to the old one are then hidden.
 		lives = (int)Util.Min(lives - amount, 0);

@@ -39,7 +39,7 @@ public class Weapon : MonoBehaviour
     public void Set(int weaponType)
     {
         this.weaponType = weaponType;
-        if (weaponType == 0)
+        if (weaponType == (int)Weapons.Fists)
             return;
         if (skins[weaponType - 1])
             skinRend.sprite = skins[weaponType - 1];
